@@ -1,15 +1,10 @@
 using System;
 using BepInEx;
-using MonoMod.Cil;
-using MonoMod.ModInterop;
-using MonoMod.RuntimeDetour;
 using On;
 using RWCustom;
-using Unity;
 using UnityEngine;
 using The_Messiah.NikoHooks;
 using The_Messiah;
-using DevInterface;
 using System.Security.Permissions;
 using System.Security;
 

@@ -219,7 +219,7 @@ namespace Messiah
             { //the real lightbulb ending
                 brokenTime++;
             }
-            if (brokenTime > 0)
+            if (brokenTime > 0 && this.room.game.manager.musicPlayer?.song != null)
             {
                 this.room.game.manager.musicPlayer.song.volume = -999f;
             }

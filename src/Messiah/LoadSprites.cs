@@ -1,9 +1,6 @@
 using BepInEx.Logging;
-using MonoMod.RuntimeDetour;
 using On;
-using SlugBase.Features;
 using UnityEngine;
-using static Music.AudioSourceCtrl;
 
 namespace Messiah
 {

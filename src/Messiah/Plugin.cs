@@ -2,19 +2,14 @@ using BepInEx;
 using System.Security;
 using System.Security.Permissions;
 using System.Reflection.Emit;
-using Mono.Cecil.Cil;
 using System.Security.Cryptography;
 using BepInEx.Logging;
 using System.IO;
-using FMOD;
-using MonoMod.RuntimeDetour;
 using On;
-using SlugBase.Features;
 using UnityEngine;
 using System.Linq;
 using System;
 using The_Messiah.NikoHooks;
-using MoreTags;
 using MoreSlugcats;
 
 namespace Messiah

@@ -2,7 +2,6 @@ using Steamworks;
 using RWCustom;
 using UnityEngine;
 using Menu.Remix.MixedUI;
-using Menu.Remix.MixedUI.ValueTypes;
 using The_Messiah.NikoHooks.Dialog;
 
 
