@@ -12,8 +12,8 @@ public class LoadTests
     [Fact]
     public void OnModsInitLoadsTheModOnce()
     {
-        Assert.Equal(new[] { "Checksum = " + Plugin.currentnikochecksum, "Karma = 0", "Cycle = 0" },
-            File.ReadAllLines(Path.Combine("RainWorld_Data", "Character_messiah.data"))[..3]);
+        Assert.Equal(new[] { "Checksum = " + Plugin.currentnikochecksum, "Karma = 0", "Cycle = 0", "Winstate = False", "Inventory = " },
+            File.ReadAllLines(Path.Combine("RainWorld_Data", "Character_messiah.data")));
         foreach (string element in new[] { "NekoHat", "NekoScarf", "NekoWiskers", "Lightbulb_0", "Lightbulb_1", "Lightbulb_2", "ScarfTail" })
             Assert.Equal(element, new FSprite(element).element.name);
         Assert.IsType<NikoOptions>(MachineConnector.GetRegisteredOI("examplemaker.the-messiah"));

@@ -8,8 +8,7 @@ namespace Messiah
     {
         static string nikopath = string.Concat("RainWorld_Data", Path.DirectorySeparatorChar.ToString(), "Character_messiah.data");
         /// <summary>
-        /// Only the Checksum, Karma and Cycle placeholders exist in the template, so the winstate
-        /// and inventory replacements change nothing.
+        /// Writes one line per value: Checksum, Karma, Cycle, Winstate and Inventory.
         /// </summary>
         public static void SaveNikoFile(int Karma = 0, int cycle = 0, bool winstate = false, string inventory = "")
         {
@@ -17,7 +16,7 @@ namespace Messiah
 
             string saveData;
 
-            saveData = "Checksum = <code>\r\nKarma = <grip>\r\nCycle = <cyc>";
+            saveData = "Checksum = <code>\r\nKarma = <grip>\r\nCycle = <cyc>\r\nWinstate = <winstate>\r\nInventory = <inven>";
             saveData = Regex.Replace(saveData, "<code>", niko);
             saveData = Regex.Replace(saveData, "<grip>", Karma.ToString());
             saveData = Regex.Replace(saveData, "<cyc>", cycle.ToString());

@@ -31,9 +31,9 @@ namespace The_Messiah.NikoHooks
             for(int i = 0; i < InventorySymbols.Count; i++) 
             {
                 var symbol = InventorySymbols[i];
-                // Icons are spaced 20 units apart along x, e.g. the third icon (i = 2) sits at x =
-                // 40; pos and lastpos are not used here.
-                symbol.SetPosition(new Vector2(20*i, 0));
+                // Icons are spaced 20 units apart along x from pos, e.g. the third icon (i = 2) sits
+                // at pos + (40, 0).
+                symbol.SetPosition(pos + new Vector2(20*i, 0));
             }
         }
     }

@@ -341,9 +341,7 @@ namespace The_Messiah.NikoHooks
             if (check3)
             {
                 NikoCWT.GetCat(self).IsYourSlugcat = true;
-                // This changes the value of the shared White name object the field points to, not
-                // just this field.
-                slugcatName.value = "messiah";
+                slugcatName = self.slugcatStats.name;
                 self.playerState.forceFullGrown = false;
                 self.setPupStatus(true);
             }

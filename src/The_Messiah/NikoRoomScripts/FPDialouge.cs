@@ -95,8 +95,8 @@ namespace The_Messiah.NikoRoomScripts
             Moon.events.Add(new Conversation.TextEvent(Moon, 0, Moon.Translate(txt), 30));
             if (txt.StartsWith("BSM:"))
             {
-                // The colour is set on the box right after queuing, so it applies to whatever the
-                // box draws next rather than being stored with the event.
+                // The colour is set on the box right after queuing; only one line is queued at a
+                // time, so the box shows that line next, in this colour.
                 Moon.dialogBox.currentColor = new Color(0.9f, 0.85f, 0.6f);
             }
             else if (txt.StartsWith("FP:"))
@@ -116,9 +116,9 @@ namespace The_Messiah.NikoRoomScripts
         public override void Update(bool eu)
         {
             base.Update(eu);
-            // Only advances when the box is idle, so exactly one line is queued per finished
-            // message.
-            if (!Moon.dialogBox.ShowingAMessage)
+            // Only advances when the box is idle and nothing is queued, so exactly one line is
+            // queued per finished message.
+            if (!Moon.dialogBox.ShowingAMessage && Moon.events.Count == 0)
             {
                 // Read every frame, so the chosen script is assumed not to change
                 // mid-conversation; message indexes whichever list is active.
