@@ -8,17 +8,17 @@ namespace Fisobs.Core
 {
     public static class Content
     {
-        static readonly Dictionary<AbstractPhysicalObject.AbstractObjectType, Fisobs.Items.Fisob> fisobs = new Dictionary<AbstractPhysicalObject.AbstractObjectType, Fisobs.Items.Fisob>();
+        static readonly Dictionary<string, Fisobs.Items.Fisob> fisobs = new Dictionary<string, Fisobs.Items.Fisob>();
 
         public static void Register(params Fisobs.Items.Fisob[] content)
         {
             foreach (var fisob in content)
-                fisobs[fisob.Type] = fisob;
+                fisobs[fisob.Type.value] = fisob;
         }
 
-        /// <summary>The registered Fisob for an object type, or null.</summary>
+        /// <summary>The registered Fisob for an object type (by its name), or null.</summary>
         public static Fisobs.Items.Fisob Find(AbstractPhysicalObject.AbstractObjectType type) =>
-            type != null && fisobs.TryGetValue(type, out var f) ? f : null;
+            type != null && fisobs.TryGetValue(type.value, out var f) ? f : null;
     }
 
     public struct EntitySaveData
