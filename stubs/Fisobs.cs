@@ -23,14 +23,12 @@ namespace Fisobs.Core
 
     public struct EntitySaveData
     {
-        public AbstractPhysicalObject.AbstractObjectType Type;
         public EntityID ID;
         public WorldCoordinate Pos;
         public string CustomData;
 
         public EntitySaveData(AbstractPhysicalObject.AbstractObjectType type, EntityID id, WorldCoordinate pos, string customData)
         {
-            Type = type;
             ID = id;
             Pos = pos;
             CustomData = customData ?? "";
@@ -41,9 +39,7 @@ namespace Fisobs.Core
 
     public class SimpleIcon : Icon
     {
-        public string ElementName;
-        public Color Color;
-        public SimpleIcon(string elementName, Color color) { ElementName = elementName; Color = color; }
+        public SimpleIcon(string elementName, Color color) { }
     }
 }
 

@@ -54,7 +54,6 @@ public class ProcessManager
 {
     public class ProcessID : ExtEnum<ProcessID>
     {
-        public static readonly ProcessID Game = new ProcessID("Game", true);
         public static readonly ProcessID Statistics = new ProcessID("Statistics", true);
         public ProcessID(string value, bool register = false) : base(value, register) { }
     }
@@ -74,7 +73,6 @@ public class SlugcatStats
     public class Name : ExtEnum<Name>
     {
         public static readonly Name White = new Name("White", true);
-        public static readonly Name Yellow = new Name("Yellow", true);
         public Name(string value, bool register = false) : base(value, register) { }
     }
 
@@ -86,7 +84,7 @@ public static class ModManager
 {
     public class Mod
     {
-        public string id, name, version, path;
+        public string id, path;
     }
 
     public static List<Mod> ActiveMods = new List<Mod>();
@@ -98,7 +96,7 @@ public static class ModManager
         ActiveMods = modFolders.Select(folder =>
         {
             var info = JObject.Parse(File.ReadAllText(Path.Combine(folder, "modinfo.json")));
-            return new Mod { id = (string)info["id"], name = (string)info["name"], version = (string)info["version"], path = folder };
+            return new Mod { id = (string)info["id"], path = folder };
         }).ToList();
     }
 }
@@ -214,9 +212,8 @@ public class AbstractPhysicalObject
 
 public class AbstractSpear : AbstractPhysicalObject
 {
-    public bool explosive;
     public AbstractSpear(World world, Spear realizedObject, WorldCoordinate pos, EntityID ID, bool explosive)
-        : base(world, AbstractObjectType.Spear, realizedObject, pos, ID) { this.explosive = explosive; }
+        : base(world, AbstractObjectType.Spear, realizedObject, pos, ID) { }
 
     public override void Realize()
     {
@@ -347,7 +344,6 @@ public class RoomRain
     {
         public static readonly DangerType None = new DangerType("None", true);
         public static readonly DangerType Rain = new DangerType("Rain", true);
-        public static readonly DangerType Flood = new DangerType("Flood", true);
         public static readonly DangerType FloodAndRain = new DangerType("FloodAndRain", true);
         public DangerType(string value, bool register = false) : base(value, register) { }
     }
@@ -450,15 +446,11 @@ public interface IDrawable
 
 public class BodyChunk
 {
-    public PhysicalObject owner;
-    public int index;
     public Vector2 pos, lastPos, vel;
     public float rad, mass;
 
     public BodyChunk(PhysicalObject owner, int index, Vector2 pos, float rad, float mass)
     {
-        this.owner = owner;
-        this.index = index;
         this.pos = lastPos = pos;
         this.rad = rad;
         this.mass = mass;
@@ -484,20 +476,8 @@ public class PhysicalObject : UpdatableAndDeletable
 {
     public class BodyChunkConnection
     {
-        public enum Type { Normal, Pull, Push }
-        public BodyChunk chunk1, chunk2;
-        public float distance, elasticity, weightSymmetry;
-        public Type type;
-
-        public BodyChunkConnection(BodyChunk chunk1, BodyChunk chunk2, float distance, Type type, float elasticity, float weightSymmetry)
-        {
-            this.chunk1 = chunk1;
-            this.chunk2 = chunk2;
-            this.distance = distance;
-            this.type = type;
-            this.elasticity = elasticity;
-            this.weightSymmetry = weightSymmetry;
-        }
+        public enum Type { Normal }
+        public BodyChunkConnection(BodyChunk chunk1, BodyChunk chunk2, float distance, Type type, float elasticity, float weightSymmetry) { }
     }
 
     public AbstractPhysicalObject abstractPhysicalObject;
@@ -794,7 +774,7 @@ public class RoomCamera
     public RoomCamera(RainWorldGame game)
     {
         this.game = game;
-        hud = new HUD.HUD(this);
+        hud = new HUD.HUD();
     }
 
     public FContainer ReturnFContainer(string layerName) => containers[layerName];
@@ -973,15 +953,13 @@ public class ShelterDoor : UpdatableAndDeletable
 
 public class BackgroundIllustration
 {
-    public string name;
     public float alpha = 1f;
-    public BackgroundIllustration(string name) { this.name = name; }
 }
 
 public class RoofTopView : UpdatableAndDeletable
 {
-    public BackgroundIllustration daySky = new BackgroundIllustration("Rf_Sky");
-    public BackgroundIllustration duskSky = new BackgroundIllustration("Rf_DuskSky");
+    public BackgroundIllustration daySky = new BackgroundIllustration();
+    public BackgroundIllustration duskSky = new BackgroundIllustration();
     public Color atmosphereColor = new Color(0.16078432f, 0.23137255f, 0.31764707f);
     public RoofTopView(Room room) { this.room = room; }
     public override void Update(bool eu) => On.RoofTopView.RunUpdate(this, eu, (self, e) => { });
@@ -994,9 +972,9 @@ public class AboveCloudsView : UpdatableAndDeletable
         public float intensityMultiplier = 1f;
     }
 
-    public BackgroundIllustration daySky = new BackgroundIllustration("AtC_Sky");
-    public BackgroundIllustration duskSky = new BackgroundIllustration("AtC_DuskSky");
-    public BackgroundIllustration spireLights = new BackgroundIllustration("AtC_Light");
+    public BackgroundIllustration daySky = new BackgroundIllustration();
+    public BackgroundIllustration duskSky = new BackgroundIllustration();
+    public BackgroundIllustration spireLights = new BackgroundIllustration();
     public Lightning pebblesLightning = new Lightning();
     public Color atmosphereColor = new Color(0.16078432f, 0.23137255f, 0.31764707f);
     public AboveCloudsView(Room room) { this.room = room; }
@@ -1007,19 +985,9 @@ public class LightSource : UpdatableAndDeletable
 {
     public Vector2 pos;
     public float rad, alpha = 1f, affectedByPaletteDarkness;
-    public Color color;
-    public bool environmentalLight;
-    public UpdatableAndDeletable tiedToObject;
     public Vector2? setPos;
     public float? setRad, setAlpha;
-
-    public LightSource(Vector2 initPos, bool environmentalLight, Color color, UpdatableAndDeletable tiedToObject)
-    {
-        pos = initPos;
-        this.environmentalLight = environmentalLight;
-        this.color = color;
-        this.tiedToObject = tiedToObject;
-    }
+    public LightSource(Vector2 initPos, bool environmentalLight, Color color, UpdatableAndDeletable tiedToObject) { pos = initPos; }
 
     /// <summary>Takes up the position, radius and alpha set since the last frame.</summary>
     public override void Update(bool eu)
@@ -1032,70 +1000,28 @@ public class LightSource : UpdatableAndDeletable
     }
 }
 
-public class Spark : UpdatableAndDeletable
+/// <summary>Effects here only live out their frames.</summary>
+public class CosmeticSprite : UpdatableAndDeletable
 {
-    public Vector2 pos, vel;
-    public Color color;
-    public int life;
-
-    public Spark(Vector2 pos, Vector2 vel, Color color, object lizard, int standardLifeTime, int exceptionalLifeTime)
-    {
-        this.pos = pos;
-        this.vel = vel;
-        this.color = color;
-        life = standardLifeTime;
-    }
-
-    public override void Update(bool eu)
-    {
-        pos += vel;
-        if (--life <= 0)
-            Destroy();
-    }
+    public int lifeTime;
+    public override void Update(bool eu) { if (--lifeTime <= 0) Destroy(); }
 }
 
-public class ShockWave : UpdatableAndDeletable
+public class Spark : CosmeticSprite
 {
-    public Vector2 pos;
-    public float size, intensity;
-    public int lifeTime, age;
-    public bool highLayer;
+    public Spark(Vector2 pos, Vector2 vel, Color color, object lizard, int standardLifeTime, int exceptionalLifeTime) { lifeTime = standardLifeTime; }
+}
 
-    public ShockWave(Vector2 pos, float size, float intensity, int lifeTime, bool highLayer)
-    {
-        this.pos = pos;
-        this.size = size;
-        this.intensity = intensity;
-        this.lifeTime = lifeTime;
-        this.highLayer = highLayer;
-    }
-
-    public override void Update(bool eu)
-    {
-        if (++age >= lifeTime)
-            Destroy();
-    }
+public class ShockWave : CosmeticSprite
+{
+    public ShockWave(Vector2 pos, float size, float intensity, int lifeTime, bool highLayer) { this.lifeTime = lifeTime; }
 }
 
 public class Explosion
 {
-    public class ExplosionLight : LightSource
+    public class ExplosionLight : CosmeticSprite
     {
-        public int lifeTime, age;
-
-        public ExplosionLight(Vector2 pos, float rad, float alpha, int lifeTime, Color lightColor) : base(pos, false, lightColor, null)
-        {
-            this.rad = rad;
-            this.alpha = alpha;
-            this.lifeTime = lifeTime;
-        }
-
-        public override void Update(bool eu)
-        {
-            base.Update(eu);
-            if (++age >= lifeTime)
-                Destroy();
-        }
+        public ExplosionLight(Vector2 pos, float rad, float alpha, int lifeTime, Color lightColor) { this.lifeTime = lifeTime; }
     }
 }
 
@@ -1306,16 +1232,11 @@ namespace HUD
 {
     public class HUD
     {
-        public RoomCamera camera;
         public TextPrompt textPrompt;
         public DialogBox dialogBox;
         public List<HudPart> parts = new List<HudPart>();
 
-        public HUD(RoomCamera camera)
-        {
-            this.camera = camera;
-            AddPart(textPrompt = new TextPrompt(this));
-        }
+        public HUD() { AddPart(textPrompt = new TextPrompt(this)); }
 
         public void AddPart(HudPart part) => parts.Add(part);
 
@@ -1497,16 +1418,13 @@ namespace Menu.Remix.MixedUI
     public class OpLabel : UIelement
     {
         public string text;
-        public bool bigText;
-        public OpLabel(float posX, float posY, string text = "", bool bigText = false) : base(new Vector2(posX, posY)) { this.text = text; this.bigText = bigText; }
+        public OpLabel(float posX, float posY, string text = "", bool bigText = false) : base(new Vector2(posX, posY)) { this.text = text; }
     }
 
     public class OpTab
     {
-        public OptionInterface owner;
-        public string name;
         public readonly List<UIelement> items = new List<UIelement>();
-        public OpTab(OptionInterface owner, string name = "") { this.owner = owner; this.name = name; }
+        public OpTab(OptionInterface owner, string name = "") { }
         public void AddItems(params UIelement[] items) => this.items.AddRange(items);
     }
 }
