@@ -13,14 +13,15 @@ public class GameCollection : ICollectionFixture<GameFixture> { }
 /// Once per run, as the game does it: a game folder with RainWorld_Data/, the repository's mod/ and
 /// the intro-roll mod active, the plug-in loaded by the Chainloader, then the game's OnModsInit.
 /// </summary>
-public class GameFixture
+public class GameFixture : IDisposable
 {
     public readonly RainWorld RainWorld = new RainWorld();
     public readonly List<string> Log = new List<string>();
+    readonly string work;
 
     public GameFixture()
     {
-        string work = Path.Combine(Path.GetTempPath(), "the-messiah-tests-" + Guid.NewGuid().ToString("N"));
+        work = Path.Combine(Path.GetTempPath(), "the-messiah-tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Path.Combine(work, "RainWorld_Data"));
         Directory.CreateDirectory(Path.Combine(work, "grapejuice"));
         File.WriteAllText(Path.Combine(work, "grapejuice", "modinfo.json"), "{\"id\": \"examplemaker.grapejuice\", \"name\": \"Grapejuice\"}");
@@ -31,6 +32,8 @@ public class GameFixture
         Plugin.Log.LogEvent += (sender, e) => Log.Add(e.Data?.ToString());
         RainWorld.OnModsInit();
     }
+
+    public void Dispose() => Directory.Delete(work, true);
 
     static string RepositoryRoot()
     {

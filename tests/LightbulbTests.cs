@@ -86,8 +86,8 @@ public class LightbulbTests
         Assert.True(bulb.broken);
         Assert.Equal(7, room.updateList.OfType<Spark>().Count());
         Assert.Equal(7, room.screenMovements);
-        Assert.Single(room.playedSounds.Where(s => s == SoundID.Weapon_Skid));
-        Assert.Empty(fixture.RainWorld.progression.wipedSaveStates.Where(s => s.value == "White"));
+        Assert.Single(room.playedSounds, s => s == SoundID.Weapon_Skid);
+        Assert.DoesNotContain(fixture.RainWorld.progression.wipedSaveStates, s => s.value == "White");
         Assert.Null(game.manager.upcomingProcess);
         Assert.Equal(0f, game.manager.fadeToBlack);
         game.Update();
