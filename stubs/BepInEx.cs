@@ -39,8 +39,6 @@ namespace BepInEx.Bootstrap
 {
     public static class Chainloader
     {
-        public static readonly List<BaseUnityPlugin> Plugins = new List<BaseUnityPlugin>();
-
         public static List<BaseUnityPlugin> LoadPlugins(string assemblyPath) => LoadPlugins(Assembly.LoadFrom(assemblyPath));
 
         /// <summary>Creates each BaseUnityPlugin type carrying BepInPlugin, then calls its Awake and OnEnable.</summary>
@@ -58,7 +56,6 @@ namespace BepInEx.Bootstrap
                     type.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(plugin, null);
                 loaded.Add(plugin);
             }
-            Plugins.AddRange(loaded);
             return loaded;
         }
     }

@@ -125,14 +125,7 @@ public class OptionInterface
 {
     public class ConfigHolder
     {
-        public readonly Dictionary<string, object> configurables = new Dictionary<string, object>();
-
-        public Configurable<T> Bind<T>(string key, T defaultValue)
-        {
-            var c = new Configurable<T>(key, defaultValue);
-            configurables[key] = c;
-            return c;
-        }
+        public Configurable<T> Bind<T>(string key, T defaultValue) => new Configurable<T>(defaultValue);
     }
 
     public ConfigHolder config = new ConfigHolder();
@@ -143,10 +136,8 @@ public class OptionInterface
 
 public class Configurable<T>
 {
-    public string key;
-    public T defaultValue;
     public T Value { get; set; }
-    public Configurable(string key, T defaultValue) { this.key = key; this.defaultValue = defaultValue; Value = defaultValue; }
+    public Configurable(T defaultValue) { Value = defaultValue; }
 }
 
 public struct EntityID
@@ -328,8 +319,7 @@ public class RoomSettings
 
         public Type type;
         public float amount;
-        public bool inherited;
-        public RoomEffect(Type type, float amount, bool inherited) { this.type = type; this.amount = amount; this.inherited = inherited; }
+        public RoomEffect(Type type, float amount, bool inherited) { this.type = type; this.amount = amount; }
     }
 
     public List<RoomEffect> effects = new List<RoomEffect>();
@@ -1040,9 +1030,8 @@ public class Conversation
     public abstract class DialogueEvent
     {
         public Conversation owner;
-        public int initialWait;
         public bool activated;
-        protected DialogueEvent(Conversation owner, int initialWait) { this.owner = owner; this.initialWait = initialWait; }
+        protected DialogueEvent(Conversation owner, int initialWait) { this.owner = owner; }
         public virtual void Activate() { }
         public virtual void Update() { }
         public abstract bool IsOver { get; }
@@ -1125,14 +1114,8 @@ public class SSOracleBehavior : OracleBehavior
         /// <summary>Holds the queue until the player has stood still for its frames.</summary>
         public class PauseAndWaitForStillEvent : DialogueEvent
         {
-            public ConversationBehavior convBehav;
             public int pauseFrames, stillFrames;
-
-            public PauseAndWaitForStillEvent(Conversation owner, ConversationBehavior convBehav, int pauseFrames) : base(owner, 0)
-            {
-                this.convBehav = convBehav;
-                this.pauseFrames = pauseFrames;
-            }
+            public PauseAndWaitForStillEvent(Conversation owner, ConversationBehavior convBehav, int pauseFrames) : base(owner, 0) { this.pauseFrames = pauseFrames; }
 
             public override void Update()
             {
