@@ -11,12 +11,12 @@ public class LightbulbTests
     readonly GameFixture fixture;
     public LightbulbTests(GameFixture fixture) { this.fixture = fixture; }
 
-    /// <summary>A bulb realized in the player's room at (250, 450), after one frame.</summary>
-    (RainWorldGame game, Lightbulb bulb) Bulb(SlugcatStats.Name slugcat = null)
+    /// <summary>A bulb realized in the player's room at (250, y), after one frame.</summary>
+    (RainWorldGame game, Lightbulb bulb) Bulb(SlugcatStats.Name slugcat = null, float y = 450f)
     {
         var game = fixture.Game("SU_B01", slugcat);
         Room room = game.cameras[0].room;
-        var abstractBulb = new LightbulbAbstract(game.world, room.GetWorldCoordinate(new Vector2(250f, 450f)), game.GetNewID());
+        var abstractBulb = new LightbulbAbstract(game.world, room.GetWorldCoordinate(new Vector2(250f, y)), game.GetNewID());
         room.abstractRoom.AddEntity(abstractBulb);
         abstractBulb.RealizeInRoom();
         game.Update();
@@ -119,6 +119,11 @@ public class LightbulbTests
         bulb.firstChunk.pos = new Vector2(250f, -200f);
         game.Update();
         Assert.True(bulb.broken);
+
+        (game, bulb) = Bulb(SlugcatStats.Name.White, -300f);
+        game.Update();
+        Assert.True(bulb.broken);
+        Assert.Null(bulb.lightSource);
     }
 
     [Fact]
@@ -162,9 +167,12 @@ public class LightbulbTests
         var lizard = new AbstractCreature(run.world, CreatureTemplate.Type.GreenLizard, runBulb.abstractPhysicalObject.pos, run.GetNewID());
         room.abstractRoom.AddEntity(lizard);
         lizard.RealizeInRoom();
+        var denned = new AbstractCreature(run.world, CreatureTemplate.Type.GreenLizard, runBulb.abstractPhysicalObject.pos, run.GetNewID());
+        room.abstractRoom.AddEntity(denned);
         int saves = fixture.RainWorld.progression.saves;
         runBulb.TerrainImpact(0, new IntVector2(0, -1), 20f, true);
         Assert.True(lizard.realizedCreature.dead);
+        Assert.Null(denned.realizedCreature);
         Assert.False(run.FirstRealizedPlayer.dead);
         Assert.True(run.manager.musicPlayer.fadingOutAllSongs);
         Assert.Equal(1, run.GetStorySession.saveState.cyclesAppended);

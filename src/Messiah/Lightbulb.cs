@@ -83,7 +83,7 @@ namespace Messiah
                     this.room.game.GetStorySession.saveState.progression.WipeSaveState(this.room.game.GetStorySession.saveStateNumber);
                     if (The_Messiah.NikoHooks.NikoOptions.Oneshot.Value == true)
                     {
-                        System.IO.File.CreateText(String.Concat("RainWorld_Data", System.IO.Path.DirectorySeparatorChar.ToString(), "oneshotdeath.oneshot"));
+                        System.IO.File.CreateText(String.Concat("RainWorld_Data", System.IO.Path.DirectorySeparatorChar.ToString(), "oneshotdeath.oneshot")).Dispose();
                     }
                     this.room.game.manager.fadeToBlack = 1f;
                     this.room.game.manager.blackFadeTime = 100000f;
@@ -96,7 +96,7 @@ namespace Messiah
                     {
                         if (!(room.abstractRoom.creatures[i].realizedCreature is Player))
                         {
-                            room.abstractRoom.creatures[i].realizedCreature.Die();
+                            room.abstractRoom.creatures[i].realizedCreature?.Die();
                         }
                     }
                     Music.MusicPlayer musicPlayer = this.room.game.manager.musicPlayer;
@@ -252,7 +252,7 @@ namespace Messiah
             } else if (broken && lightSource != null)
             {
                 lightSource.Destroy();
-            } else
+            } else if (!broken)
             {
                 lightSource.setPos = firstChunk.pos;
                 // The radius flickers up to 10% above lightRad.

@@ -20,10 +20,11 @@ namespace The_Messiah.NikoHooks
     {
         private static SlugcatStats.Name slugcatName = SlugcatStats.Name.White;
         /// <summary>
-        /// Rain roll in [0,1]. Zero means no roll yet: Room_Loaded rolls a new value and the
-        /// shelter close with a light bulb resets it to zero.
+        /// Rain roll in [0,1]. Zero means no roll yet: Room_Loaded rolls a new value, again in each
+        /// new game, and the shelter close with a light bulb resets it to zero.
         /// </summary>
         private static float RainyDay = 0f;
+        private static RainWorldGame rainyGame;
         /// <summary>
         /// Rain is added only when the roll is above this, so with a uniform roll about a quarter
         /// of cycles get rain.
@@ -348,8 +349,8 @@ namespace The_Messiah.NikoHooks
         }
 
         /// <summary>
-        /// Rolls rain once per cycle, at the first story room load after a reset, and adds a rain
-        /// effect to rooms with a rain or flood danger type.
+        /// Rolls rain once per cycle, at the first story room load of a game or after a reset, and
+        /// adds a rain effect to rooms with a rain or flood danger type.
         /// </summary>
         private static void Room_Loaded(On.Room.orig_Loaded orig, Room self)
         {
@@ -357,8 +358,9 @@ namespace The_Messiah.NikoHooks
             if (self != null && self.game != null && self.game.session != null && self.game.session is StoryGameSession && self.game.GetStorySession.saveState != null && self.game.GetStorySession.saveState.saveStateNumber != null)
             {
                 slugcatName = self.game.GetStorySession.saveStateNumber;
-                if (RainyDay == 0f)
+                if (RainyDay == 0f || rainyGame != self.game)
                 {
+                    rainyGame = self.game;
                     RainyDay = UnityEngine.Random.value;
 
                     // Rolls of 0.96 or more give heavy rain; rolls above 0.75 give light rain.
@@ -371,9 +373,8 @@ namespace The_Messiah.NikoHooks
                 if (RainyDay > cloudynessNeeded && self.roomRain != null)
                 {
                     // Contains compares the shared instances, so an effect already added is not
-                    // added again. Because of the ||, light rain can still be added while heavy
-                    // rain is missing.
-                    if (((!self.roomSettings.effects.Contains(lightrainy) && RainyDay < 1f) || (!self.roomSettings.effects.Contains(pouringrainy)))&&
+                    // added again.
+                    if (((!self.roomSettings.effects.Contains(lightrainy) && RainyDay < 0.96f) || (!self.roomSettings.effects.Contains(pouringrainy) && RainyDay >= 0.96f))&&
                         (self.roomRain?.dangerType == RoomRain.DangerType.FloodAndRain || self.roomRain?.dangerType == RoomRain.DangerType.Rain))
                     {
                         if (RainyDay >= 0.96f)
