@@ -22,7 +22,7 @@ namespace Messiah
 
         public Lightbulb(LightbulbAbstract abstr, World world) : base(abstr, world)
 		{
-            var hp = 0.075f;
+            var mass = 0.075f;
             var bulbslength = new List<Vector2>
             {
 				new Vector2(0f, 0f),
@@ -34,7 +34,7 @@ namespace Messiah
                 base.bodyChunks[i] = new BodyChunk(this, i, new Vector2(0f, 0f), 0f, 0f);
             }
             base.bodyChunks[0].rad = 1.5f;
-            base.bodyChunks[0].mass = hp;
+            base.bodyChunks[0].mass = mass;
 
             // Pair count is n*(n-1)/2; with the one point listed above that is 0, so the loop
             // below creates no connections.
@@ -154,9 +154,9 @@ namespace Messiah
         public override void PlaceInRoom(Room placeRoom)
         {
             base.PlaceInRoom(placeRoom);
-            Vector2 vector = placeRoom.MiddleOfTile(this.abstractPhysicalObject.pos);
+            Vector2 tileMiddle = placeRoom.MiddleOfTile(this.abstractPhysicalObject.pos);
             // The offset is zero, so the chunk lands exactly at the tile centre.
-            this.bodyChunks[0].HardSetPosition(new Vector2(0f, 0f) * 20f + vector);
+            this.bodyChunks[0].HardSetPosition(new Vector2(0f, 0f) * 20f + tileMiddle);
         }
 
         public override void InitiateSprites(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam)

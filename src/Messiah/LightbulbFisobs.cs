@@ -25,9 +25,9 @@ namespace Messiah
             {
                 p = new string[5];
             }
-            LightbulbAbstract abstractSpear = new LightbulbAbstract(world, saveData.Pos, saveData.ID);
+            LightbulbAbstract abstractLightbulb = new LightbulbAbstract(world, saveData.Pos, saveData.ID);
 
-            return abstractSpear;
+            return abstractLightbulb;
         }
 
         /// <summary>

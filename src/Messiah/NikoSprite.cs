@@ -30,7 +30,7 @@ namespace Messiah
             // Only the custom slugcat has the extra sprites; other players keep vanilla layering.
             if (The_Messiah.NikoHooks.NikoCWT.GetCat(ow).IsYourSlugcat)
             {
-                FSprite HatfSprite1 = sLeaser.sprites[sLeaser.sprites.Length - 3];
+                FSprite ScarfSprite = sLeaser.sprites[sLeaser.sprites.Length - 3];
                 FSprite WiskersSprite = sLeaser.sprites[sLeaser.sprites.Length - 2];
                 FSprite HatSprite = sLeaser.sprites[sLeaser.sprites.Length - 1];
                 FSprite ScarfSprite1 = sLeaser.sprites[sLeaser.sprites.Length - 5];
@@ -42,8 +42,8 @@ namespace Messiah
                 fcontainer.RemoveChild(ScarfSprite1);
                 fcontainer2.AddChild(ScarfSprite1);
 
-                fcontainer.RemoveChild(HatfSprite1);
-                fcontainer2.AddChild(HatfSprite1);
+                fcontainer.RemoveChild(ScarfSprite);
+                fcontainer2.AddChild(ScarfSprite);
                 fcontainer.RemoveChild(WiskersSprite);
                 fcontainer2.AddChild(WiskersSprite);
                 fcontainer.RemoveChild(HatSprite);
@@ -74,7 +74,7 @@ namespace Messiah
                 FSprite baseSprite2 = sLeaser.sprites[0];
 
                 FSprite HatSprite = sLeaser.sprites[sLeaser.sprites.Length - 1];
-                FSprite HatfSprite1 = sLeaser.sprites[sLeaser.sprites.Length - 3];
+                FSprite ScarfSprite = sLeaser.sprites[sLeaser.sprites.Length - 3];
                 FSprite WiskersSprite = sLeaser.sprites[sLeaser.sprites.Length - 2];
 
                 FSprite ScarfSprite1 = sLeaser.sprites[sLeaser.sprites.Length - 5];
@@ -82,8 +82,8 @@ namespace Messiah
 
                 // More sprite stuff
                 float target = Custom.AimFromOneVectorToAnother(default, ow.mainBodyChunk.vel) - baseSprite2.rotation;
-                float num = 0.2f;
-                float num2 = 3f;
+                float lerpSpeed = 0.2f;
+                float tailSpread = 3f;
 
                 // Hat
                 HatSprite.SetPosition(baseSprite.GetPosition());
@@ -103,16 +103,16 @@ namespace Messiah
                 WiskersSprite.color = Color.white;
 
                 // Scarf
-                HatfSprite1.SetPosition(baseSprite2.GetPosition());
-                HatfSprite1.rotation = baseSprite2.rotation;
-                HatfSprite1.color = Color.white;
+                ScarfSprite.SetPosition(baseSprite2.GetPosition());
+                ScarfSprite.rotation = baseSprite2.rotation;
+                ScarfSprite.color = Color.white;
 
-                ScarfSprite1.SetPosition(HatfSprite1.GetPosition());
-                ScarfSprite1.rotation = Mathf.LerpAngle(ScarfSprite1.rotation, target, num) - num2;
+                ScarfSprite1.SetPosition(ScarfSprite.GetPosition());
+                ScarfSprite1.rotation = Mathf.LerpAngle(ScarfSprite1.rotation, target, lerpSpeed) - tailSpread;
                 ScarfSprite1.color = Color.white;
 
-                ScarfSprite2.SetPosition(HatfSprite1.GetPosition());
-                ScarfSprite2.rotation = Mathf.LerpAngle(ScarfSprite2.rotation, target, num) + num2;
+                ScarfSprite2.SetPosition(ScarfSprite.GetPosition());
+                ScarfSprite2.rotation = Mathf.LerpAngle(ScarfSprite2.rotation, target, lerpSpeed) + tailSpread;
                 ScarfSprite2.color = Color.white;
             }
         }

@@ -116,14 +116,14 @@ namespace The_Messiah.NikoHooks
                 // The tint phase is 1.25 times longer than the dusk-to-night phase, so at counter
                 // 2640 time2 is 1 but time3 is only 0.8.
                 float time3 = (self.room.world.rainCycle.dayNightCounter - timetonight) / (timetonight * 1.25f);
-                Color color6 = new(0.16078432f, 0.23137255f, 0.31764707f);
-                Color color7 = new(0.0627451f, 0.38431373f, 0.3019608f);
+                Color dayColor = new(0.16078432f, 0.23137255f, 0.31764707f);
+                Color duskColor = new(0.0627451f, 0.38431373f, 0.3019608f);
                 Color nightColor = new(0.04882353f, 0.0527451f, 0.06843138f);
                 Color dayColorB = new(0.75686276f, 0.46666667f, 0.45882353f);
-                Color color9 = new(0.078431375f, 0.14117648f, 0.21176471f);
+                Color nightColorB = new(0.078431375f, 0.14117648f, 0.21176471f);
                 if (ModManager.MSC && self.room.game.IsStorySession && self.room.game.GetStorySession.saveStateNumber == MoreSlugcatsEnums.SlugcatStatsName.Rivulet)
                 {
-                    color7 = new(0.78039217f, 0.41568628f, 0.39607844f);
+                    duskColor = new(0.78039217f, 0.41568628f, 0.39607844f);
                     dayColorB = new(1f, 0.79f, 0.47f);
                 }
                 // Left as null when a phase gives no colour (counter at or below 0), so the shader
@@ -135,7 +135,7 @@ namespace The_Messiah.NikoHooks
                 if (time > 0f && time < 1f)
                 {
                     self.daySky.alpha = 1f - time;
-                    realcolor = Color.Lerp(color6, color7, time);
+                    realcolor = Color.Lerp(dayColor, duskColor, time);
                     realcolor2 = Color.Lerp(Color.white, dayColorB, time);
                 }
                 if (time >= 1f)
@@ -144,7 +144,7 @@ namespace The_Messiah.NikoHooks
                     if (time2 > 0f && time2 < 1f)
                     {
                         self.duskSky.alpha = 1f - time2;
-                        realcolor = Color.Lerp(color7, nightColor, time2);
+                        realcolor = Color.Lerp(duskColor, nightColor, time2);
                     }
                     if (time2 >= 1f)
                     {
@@ -153,11 +153,11 @@ namespace The_Messiah.NikoHooks
                     }
                     if (time3 > 0f && time3 < 1f)
                     {
-                        realcolor2 = Color.Lerp(dayColorB, color9, time3);
+                        realcolor2 = Color.Lerp(dayColorB, nightColorB, time3);
                     }
                     if (time3 >= 1f)
                     {
-                        realcolor2 = color9;
+                        realcolor2 = nightColorB;
                     }
                 }
                 if (realcolor.HasValue)
@@ -187,14 +187,14 @@ namespace The_Messiah.NikoHooks
                 float time = self.room.world.rainCycle.dayNightCounter / timetonight; //0 - daylight, 1 - dusk fully
                 float time2 = (self.room.world.rainCycle.dayNightCounter - timetonight) / timetonight; //0 - dusk, 1 - night fully
                 float time3 = (self.room.world.rainCycle.dayNightCounter - timetonight) / (timetonight * 1.25f);
-                Color color6 = new(0.16078432f, 0.23137255f, 0.31764707f);
-                Color color7 = new(0.5176471f, 0.3254902f, 0.40784314f);
+                Color dayColor = new(0.16078432f, 0.23137255f, 0.31764707f);
+                Color duskColor = new(0.5176471f, 0.3254902f, 0.40784314f);
                 Color nightColor = new(0.04882353f, 0.0527451f, 0.06843138f);
                 Color dayColorB = new(1f, 0.79f, 0.47f);
-                Color color9 = new(0.078431375f, 0.14117648f, 0.21176471f);
+                Color nightColorB = new(0.078431375f, 0.14117648f, 0.21176471f);
                 if (ModManager.MSC && self.room.game.IsStorySession && self.room.game.GetStorySession.saveStateNumber == MoreSlugcatsEnums.SlugcatStatsName.Rivulet)
                 {
-                    color7 = new(0.7564706f, 0.3756863f, 0.3756863f);
+                    duskColor = new(0.7564706f, 0.3756863f, 0.3756863f);
                     dayColorB = new(1f, 0.79f, 0.47f);
                 }
                 Color? realcolor = null;
@@ -225,7 +225,7 @@ namespace The_Messiah.NikoHooks
                 if (time > 0f && time < 1f)
                 {
                     self.daySky.alpha = 1f - time;
-                    realcolor = Color.Lerp(color6, color7, time);
+                    realcolor = Color.Lerp(dayColor, duskColor, time);
                     realcolor2 = Color.Lerp(Color.white, dayColorB, time);
                 }
                 if (time >= 1f)
@@ -234,7 +234,7 @@ namespace The_Messiah.NikoHooks
                     if (time2 > 0f && time2 < 1f)
                     {
                         self.duskSky.alpha = 1f - time2;
-                        realcolor = Color.Lerp(color7, nightColor, time2);
+                        realcolor = Color.Lerp(duskColor, nightColor, time2);
                     }
                     if (time2 >= 1f)
                     {
@@ -243,11 +243,11 @@ namespace The_Messiah.NikoHooks
                     }
                     if (time3 > 0f && time3 < 1f)
                     {
-                        realcolor2 = Color.Lerp(dayColorB, color9, time3);
+                        realcolor2 = Color.Lerp(dayColorB, nightColorB, time3);
                     }
                     if (time3 >= 1f)
                     {
-                        realcolor2 = color9;
+                        realcolor2 = nightColorB;
                     }
                 }
                 if (realcolor.HasValue)
@@ -395,15 +395,15 @@ namespace The_Messiah.NikoHooks
         {
             if (self.room.game.GetStorySession.saveState.saveStateNumber.value == NikoEnums.Messiah)
             {
-                bool check = false;
+                bool hasLightbulb = false;
                 foreach (PhysicalObject phy in self.room.physicalObjects.SelectMany(p => p).ToList())
                 {
                     if (phy is Lightbulb)
                     {
-                        check = true;
+                        hasLightbulb = true;
                     }
                 }
-                if (check)
+                if (hasLightbulb)
                 {
                     orig(self);
                     RainyDay = 0f;

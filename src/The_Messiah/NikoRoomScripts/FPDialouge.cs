@@ -11,7 +11,7 @@ namespace The_Messiah.NikoRoomScripts
     /// </summary>
     sealed class FPDialouge : UpdatableAndDeletable
     {
-        readonly SSOracleBehavior.PebblesConversation Moon;
+        readonly SSOracleBehavior.PebblesConversation Pebbles;
         int message = 0;
         /// <summary>
         /// Each line's speaker prefix picks the text colour; the list must end with the
@@ -80,9 +80,9 @@ namespace The_Messiah.NikoRoomScripts
             "ENDOFDIALOUGE"
         };
 
-        public FPDialouge(SSOracleBehavior.PebblesConversation moon, Room room)
+        public FPDialouge(SSOracleBehavior.PebblesConversation pebbles, Room room)
         {
-            Moon = moon;
+            Pebbles = pebbles;
             this.room = room;
         }
 
@@ -92,24 +92,24 @@ namespace The_Messiah.NikoRoomScripts
         /// </summary>
         void Dialouge(string txt = "ENDOFDIALOUGE")
         {
-            Moon.events.Add(new Conversation.TextEvent(Moon, 0, Moon.Translate(txt), 30));
+            Pebbles.events.Add(new Conversation.TextEvent(Pebbles, 0, Pebbles.Translate(txt), 30));
             if (txt.StartsWith("BSM:"))
             {
                 // The colour is set on the box right after queuing; only one line is queued at a
                 // time, so the box shows that line next, in this colour.
-                Moon.dialogBox.currentColor = new Color(0.9f, 0.85f, 0.6f);
+                Pebbles.dialogBox.currentColor = new Color(0.9f, 0.85f, 0.6f);
             }
             else if (txt.StartsWith("FP:"))
             {
-                Moon.dialogBox.currentColor = new Color(0.4f, 0.85f, 0.75f);
+                Pebbles.dialogBox.currentColor = new Color(0.4f, 0.85f, 0.75f);
             }
             else if (txt.StartsWith("Niko:"))
             {
-                Moon.dialogBox.currentColor = new Color(0.8f, 0.05f, 0.8f);
+                Pebbles.dialogBox.currentColor = new Color(0.8f, 0.05f, 0.8f);
             }
             else
             {
-                Moon.dialogBox.currentColor = new Color(1, 1, 1);
+                Pebbles.dialogBox.currentColor = new Color(1, 1, 1);
             }
         }
 
@@ -118,7 +118,7 @@ namespace The_Messiah.NikoRoomScripts
             base.Update(eu);
             // Only advances when the box is idle and nothing is queued, so exactly one line is
             // queued per finished message.
-            if (!Moon.dialogBox.ShowingAMessage && Moon.events.Count == 0)
+            if (!Pebbles.dialogBox.ShowingAMessage && Pebbles.events.Count == 0)
             {
                 // Read every frame, so the chosen script is assumed not to change
                 // mid-conversation; message indexes whichever list is active.

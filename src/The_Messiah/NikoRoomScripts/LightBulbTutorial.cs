@@ -88,7 +88,7 @@ namespace The_Messiah.NikoRoomScripts
                     (lightbulb_a.realizedObject as Lightbulb).canBreak = false;
 
                     lightbulb = lightbulb_a.realizedObject as Lightbulb;
-                    // Starts at half brightness, e.g. a lightRadMax of 300 gives 150.
+                    // Starts at half brightness, e.g. a lightRadMax of 350 gives 175.
                     lightbulb.lightRad = lightbulb.lightRadMax / 2;
 
 

@@ -43,14 +43,13 @@ namespace The_Messiah.NikoHooks.Dialog
                 {
                     UnityEngine.Debug.Log("Checking if Room contains special niko dialog..");
 
-                    // Any ZeroG effect at 0.9 or more marks the room; despite the name, this is
-                    // the zero-gravity check.
-                    bool isNightRoom = false;
+                    // Any ZeroG effect at 0.9 or more marks the room as zero-gravity.
+                    bool isZeroGRoom = false;
                     foreach (RoomSettings.RoomEffect roomEffect in self.roomSettings.effects)
                     {
                         if (roomEffect.type == RoomSettings.RoomEffect.Type.ZeroG && roomEffect.amount >= 0.9f)
                         {
-                            isNightRoom = true;
+                            isZeroGRoom = true;
                         }
                     }
 
@@ -130,7 +129,7 @@ namespace The_Messiah.NikoHooks.Dialog
                             self.AddObject(new NikoDialog(self, messages, TypeOfDialog.Controllable));
                         }
                     }
-                    else if (isNightRoom && self.game.IsStorySession && !hasfeltzeroG)
+                    else if (isZeroGRoom && self.game.IsStorySession && !hasfeltzeroG)
                     {
                         if (self.game.GetStorySession.saveState.saveStateNumber.value == NikoEnums.Messiah)
                         {
