@@ -21,7 +21,7 @@ namespace Messiah
             saveData = Regex.Replace(saveData, "<grip>", Karma.ToString());
             saveData = Regex.Replace(saveData, "<cyc>", cycle.ToString());
             saveData = Regex.Replace(saveData, "<winstate>", winstate.ToString());
-            saveData = Regex.Replace(saveData, "<inven>", inventory.ToString());
+            saveData = Regex.Replace(saveData, "<inven>", inventory);
 
             File.WriteAllText(nikopath, saveData);
         }

@@ -62,11 +62,6 @@ namespace Messiah
 
             if (The_Messiah.NikoHooks.NikoCWT.GetCat(ow).IsYourSlugcat)
             {
-                The_Messiah.NikoHooks.NikoCWT.NikoSlugcat slug = The_Messiah.NikoHooks.NikoCWT.GetCat(ow);
-
-                // Colors
-                RoomPalette currentPalette = rCam.currentPalette;
-
                 // Sprites
                 FSprite baseSprite = sLeaser.sprites[3];
                 // Hat and whiskers follow sprite 3, while the scarf follows sprite 0 and its

@@ -41,8 +41,7 @@ namespace Messiah
         {
             // A fresh nine-digit checksum is drawn on every launch. The data file is written only
             // if it does not yet exist, so an existing file keeps its old value.
-            int num = UnityEngine.Random.Range(100000000, 999999999);
-            currentnikochecksum = num;
+            currentnikochecksum = UnityEngine.Random.Range(100000000, 999999999);
             if (!File.Exists(String.Concat("RainWorld_Data", Path.DirectorySeparatorChar.ToString(), "Character_messiah.data")))
                 NikoDataSaveFile.SaveNikoFile();
 

@@ -338,8 +338,7 @@ namespace The_Messiah.NikoHooks
         private static void Player_NkoCheck(On.Player.orig_ctor orig, Player self, AbstractCreature abstractCreature, World world)
         {
             orig(self, abstractCreature, world);
-            bool check3 = self.slugcatStats.name.value == NikoEnums.Messiah;
-            if (check3)
+            if (self.slugcatStats.name.value == NikoEnums.Messiah)
             {
                 NikoCWT.GetCat(self).IsYourSlugcat = true;
                 slugcatName = self.slugcatStats.name;
@@ -479,9 +478,7 @@ namespace The_Messiah.NikoHooks
         /// </summary>
         private static void Player_ThrowObject(On.Player.orig_ThrowObject orig, Player self, int grasp, bool eu)
         {
-            bool check1 = self.grasps[grasp].grabbed is Lightbulb;
-            bool check2 = NikoCWT.GetCat(self).IsYourSlugcat;
-            if (!(check1 && check2)) orig(self, grasp, eu);
+            if (!(self.grasps[grasp].grabbed is Lightbulb && NikoCWT.GetCat(self).IsYourSlugcat)) orig(self, grasp, eu);
         }
     }
 }

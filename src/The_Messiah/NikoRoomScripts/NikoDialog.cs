@@ -59,10 +59,9 @@ namespace The_Messiah.NikoRoomScripts
                         {
                             foreach(string t in texts)
                             {
-                                string txt = t;
                                 // <Username> is replaced by the Steam persona name; any Steam or
                                 // dialog failure abandons the remaining lines silently.
-                                txt = Regex.Replace(t, "<Username>", SteamFriends.GetPersonaName().ToString());
+                                string txt = Regex.Replace(t, "<Username>", SteamFriends.GetPersonaName());
                                 dialog.NewMessage(txt, 30);
                             }
 
@@ -91,8 +90,7 @@ namespace The_Messiah.NikoRoomScripts
                         {
                             foreach (string t in texts)
                             {
-                                string txt = t;
-                                txt = Regex.Replace(t, "<Username>", SteamFriends.GetPersonaName().ToString());
+                                string txt = Regex.Replace(t, "<Username>", SteamFriends.GetPersonaName());
                                 dialog.NewMessage(txt, 30);
                             }
 
