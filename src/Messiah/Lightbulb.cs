@@ -73,7 +73,7 @@ namespace Messiah
             }
             // Run consequences apply only in the "messiah" save slot; in any other slot a break
             // only plays the sound and sparks.
-            if (this.room.game.GetStorySession.saveStateNumber.value == "messiah")
+            if (this.room.game.GetStorySession.saveStateNumber.value == The_Messiah.NikoEnums.Messiah)
             {
                 // TrueOneshotDeath path: wipes the slot, optionally writes a marker file, and
                 // fades to black with a fade time far longer than the session. Update then counts
@@ -215,7 +215,7 @@ namespace Messiah
             }
             // brokenTime advances only after a break in the messiah slot with TrueOneshotDeath on.
             // It drives the staged log lines and, at 200 ticks, ends the session and quits.
-            if (broken && room.game.GetStorySession.saveState.saveStateNumber.value == "messiah" && The_Messiah.NikoHooks.NikoOptions.TrueOneshotDeath.Value)
+            if (broken && room.game.GetStorySession.saveState.saveStateNumber.value == The_Messiah.NikoEnums.Messiah && The_Messiah.NikoHooks.NikoOptions.TrueOneshotDeath.Value)
             { //the real lightbulb ending
                 brokenTime++;
             }

@@ -54,7 +54,7 @@ namespace Messiah
                 The_Messiah.NikoEnums.InitVaules();
                 // The intro roll name is added only when that mod is active.
                 if (MachineConnector.IsThisModActive("examplemaker.grapejuice"))
-                    Grapejuice.Features.AddIntroRollName("messiah");
+                    Grapejuice.Features.AddIntroRollName(The_Messiah.NikoEnums.Messiah);
 
             }
             catch (Exception e)
